@@ -11,7 +11,7 @@ public class myRestManager : MonoBehaviour
     private bool checkGames;
     private int valueRandom = -1;
     private int valueRandom2 = -1;
-    private string urlBase = "http://quizserver.example:8000/";
+    public string urlBase = "http://quizserver.example:8000/";
     private string urlFacebookUser = "player/exists/";
     private string urlFriendCheck = "player/friends";
     private string urlNewUser = "players";
