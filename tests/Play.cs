@@ -44,7 +44,7 @@ static class Play
     /// <summary>Facebook sign-in, then Intro: the server finds or creates the player; Principal.</summary>
     public static void SignIn(this Host host, string login)
     {
-        host.Run("load Principal", "click Btn_Salir", "login " + login, "load Intro");
+        host.Run("load Principal", "click Btn_Salir", "wait 0.1", "login " + login, "load Intro");
     }
 
     /// <summary>A new game, a category, and its question screen.</summary>
