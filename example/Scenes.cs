@@ -22,6 +22,7 @@ public class Host : IDisposable
         // A fresh start of the game, as a new process would have: the scripts' statics are unset.
         typeof(myOneSignalManager).GetField("isOSInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         SoomlaManager.initSoomla = false;
+        SoomlaManager.optionSelected = 0;
         Engine.RegisterScene("Intro", Intro);
         Engine.RegisterScene("Principal", Principal);
         Engine.RegisterScene("Game01", Game01);

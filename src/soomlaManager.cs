@@ -17,7 +17,8 @@ public class SoomlaManager : MonoBehaviour {
     private bool GM_check;
     private bool GS_check;
 
-    public int optionSelected;
+    // Static: the store events stay with the first SoomlaManager, which reads the choice of the current one.
+    public static int optionSelected;
 
 
     void Start () {
