@@ -43,10 +43,11 @@ public class Host : IDisposable
         server.Dispose();
     }
 
-    /// <summary>Carries out one typed command, then runs a frame; answers what it has to show.</summary>
+    /// <summary>Carries out one typed command (text after # is a comment), then runs a frame; answers what it has to show.</summary>
     public string Execute(string line)
     {
-        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        line = line.Split('#')[0].Trim();
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";
         string output = "";
