@@ -32,8 +32,13 @@ public class AdmobNormal : MonoBehaviour {
 			return;
 		}
 
+#if UNITY_IPHONE
+		string adUnitId = adIOsBanner;
+		string adUnitId2 = adIOsIntersitial;
+#else
 		string adUnitId = adAndroidBanner;
 		string adUnitId2 = adAndroidIntersitial;
+#endif
 
 		BannerView bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Bottom);
 		// Register for ad events.
@@ -80,7 +85,11 @@ public class AdmobNormal : MonoBehaviour {
 		GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().interstitial.Destroy();
 
 		//INTERSTITIAL
+#if UNITY_IPHONE
+		InterstitialAd interstitial = new InterstitialAd(adIOsIntersitial);
+#else
 		InterstitialAd interstitial = new InterstitialAd(adAndroidIntersitial);
+#endif
 		interstitial.AdClosed += HandleAdClosed;
 		AdRequest request2 = new AdRequest.Builder().Build();
 		// Swaps in the new instance so callers show the loaded ad, not the destroyed one.

@@ -254,10 +254,10 @@ public class ScenePrincipal : MonoBehaviour {
 				string url = "http://graph.facebook.com/" + friends [i].getFaceId () + "/picture?width=128&height=128&type=square";
 
 				WWW www = new WWW (url);
-				float userListStartTime = Time.time + 2000f;
+				float userListStartTime = Time.realtimeSinceStartup + 2f;
 				bool userListTimedOut = false;
 				do {
-					if (Time.time > userListStartTime) {
+					if (Time.realtimeSinceStartup > userListStartTime) {
 						userListTimedOut = true;
 						break;
 					}
@@ -384,7 +384,7 @@ public class ScenePrincipal : MonoBehaviour {
 			Debug.Log ("ScenePrincipal - testInvite : " + LogCallback.RawResult);
 			var dict = JSON.Parse (LogCallback.RawResult);
 			string lista = dict["to"];
-			string[] sizeList = lista.Split(Convert.ToChar(","));
+			string[] sizeList = string.IsNullOrEmpty(lista) ? new string[0] : lista.Split(Convert.ToChar(","));
 			int myID = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().playerID;
 			if(sizeList.Length>0){
 				Debug.Log ("ScenePrincipal - testInvite : " + sizeList.Length);
@@ -465,6 +465,10 @@ public class ScenePrincipal : MonoBehaviour {
         long lastLife = long.Parse(PlayerPrefs.GetString("lastDate"));
         long resLastTime = now - lastLife;
         if (resLastTime > 1000 * 60 * 60){
+            if (!canAddLife && GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().life < 5) {
+                canAddLife = true;
+                GameObject.Find("Btn_Life").transform.FindChild("Img_AddLife").GetComponent<Animator>().SetTrigger("PopUp");
+            }
             Invoke("CalculateTime", 5.0f);
             return;
         }

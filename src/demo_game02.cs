@@ -401,8 +401,9 @@ public class demo_game02 : MonoBehaviour {
 		{
 			return;
 		}
-		// Only one item per question. All item buttons are greyed once one is bought.
-		if(chooseItem)
+		// Only one item per question, and none once it is answered. All item buttons are greyed
+		// once one is bought.
+		if(chooseItem || alreadyChose)
 		{
 			return;
 		}

@@ -11,7 +11,7 @@ public class myRestManager : MonoBehaviour
     private bool checkGames;
     private int valueRandom = -1;
     private int valueRandom2 = -1;
-    public string urlBase = "http://quizserver.example:8000/";
+    public string urlBase = "https://quizserver.example:8000/";
     private string urlFacebookUser = "player/exists/";
     private string urlFriendCheck = "player/friends";
     private string urlNewUser = "players";
@@ -20,7 +20,7 @@ public class myRestManager : MonoBehaviour
     private string urlNewFriendGame = "games/friend";
     private string urlNewGameAnswer = "question_record";
     private string urlNewTrophie = "game_trophies";
-    private string urlUpdateGameRoundUp = "/games/@/roundup";
+    private string urlUpdateGameRoundUp = "games/@/roundup";
     private string urlStadistic = "question_record/@/player_stats";
     private string urlRecordWins = "game_winners/record";
     private string urlWinGame = "games/win/@/$";
@@ -225,15 +225,15 @@ public class myRestManager : MonoBehaviour
         int hourMillis = 3600000;
         int minuteMillis = 60000;
         int secondMillis = 1000;
-        for (; mili - hourMillis > 0L; mili -= hourMillis)
+        for (; mili - hourMillis >= 0L; mili -= hourMillis)
         {
             hours++;
         }
-        for (; mili - minuteMillis > 0L; mili -= minuteMillis)
+        for (; mili - minuteMillis >= 0L; mili -= minuteMillis)
         {
             minutes++;
         }
-        for (; mili - secondMillis > 0L; mili -= secondMillis)
+        for (; mili - secondMillis >= 0L; mili -= secondMillis)
         {
             seconds++;
         }
@@ -522,6 +522,7 @@ public class myRestManager : MonoBehaviour
         }
         url += valueRandom;
         Debug.Log("valorRandom es: " + valueRandom);
+        valueRandom = -1;
         Request req = new Request("get", url);
         req.Send((Request request) =>
         {
@@ -566,6 +567,7 @@ public class myRestManager : MonoBehaviour
         }
         url += valueRandom2;
         Debug.Log("valorRandom es: " + valueRandom2);
+        valueRandom2 = -1;
         Request req = new Request("get", url);
         req.Send((Request request) =>
         {

@@ -80,7 +80,7 @@ public class GameServer : IDisposable
                 return;
             }
             string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-            string[] path = context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] path = context.Request.Url.AbsolutePath.Substring(1).Split('/');
             string answer;
             lock (this)
             {

@@ -305,6 +305,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get { return Engine.time; } }
+
+        public static float realtimeSinceStartup { get { return (float)Engine.clock.Elapsed.TotalSeconds; } }
     }
 
     public static class Random
@@ -385,6 +387,7 @@ namespace UnityEngine
         internal static float time;
         internal static KeyCode? key;
         internal static bool quit;
+        internal static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 
         public static System.Random random = new System.Random();
         public static readonly List<string> log = new List<string>();

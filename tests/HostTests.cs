@@ -151,8 +151,15 @@ public class HostTests
             Assert.Equal(4, host.Globals.laQuestionChida.getCategory());
             Assert.Equal(4, host.Globals.laQuestionChida2.getCategory());
             Assert.Single(host.Globals.laQuestionChida.getAnswers(), a => a.getIsCorrect());
-            var places = Enumerable.Range(0, 20).Select(i => { Rest.getQuestion(); return host.RightOption(); });
-            Assert.True(places.Distinct().Count() > 1);
+            var asked = Enumerable.Range(0, 20).Select(i =>
+            {
+                Rest.getQuestion();
+                Rest.getQuestion2();
+                return (place: host.RightOption(), category: host.Globals.laQuestionChida.getCategory(), category2: host.Globals.laQuestionChida2.getCategory());
+            }).ToList();
+            Assert.True(asked.Select(a => a.place).Distinct().Count() > 1);
+            Assert.True(asked.Select(a => a.category).Distinct().Count() > 1);
+            Assert.True(asked.Select(a => a.category2).Distinct().Count() > 1);
         }
     }
 

@@ -78,7 +78,13 @@ public class MatchTests
             host.Run("wait 3.5");
             Assert.Equal(1100, Place("Img_NextLife").x);
             Assert.Equal(4, host.Globals.life);
+            PlayerPrefs.SetString("lastDate", Now(TimeSpan.FromHours(2)));
+            host.Run("wait 1");
+            Assert.Equal("PopUp", Trigger("Img_AddLife"));
+            host.Run("click Btn_Life");
+            Assert.Equal("X 5", Text("Btn_Life", "Text"));
 
+            host.Run("click Btn_Nueva");
             PlayerPrefs.SetString("lastDate", Now(TimeSpan.FromHours(2)));
             host.Run("load Principal");
             Assert.Equal("PopUp", Trigger("Img_AddLife"));
@@ -269,6 +275,12 @@ public class MatchTests
             host.Answer(true);
             Assert.Equal(1, host.Current().getGoles());
             Assert.Equal("correct", GameObject.Find("answerCosa(Clone)").GetComponent<SpriteRenderer>().sprite.name);
+            host.Run("click btn_continue", "click Btn_Cat1", "wait 1");
+            host.Answer(false);
+            host.Run("click btn_item3");
+            host.Answer(true);
+            Assert.Equal(0, host.Current().getGoles());
+            Assert.Equal(16, host.Globals.myMoney);
         }
     }
 
