@@ -9,8 +9,8 @@ public class myRestManager : MonoBehaviour
     private bool checkFace;
     private bool checkCreateUser;
     private bool checkGames;
-    private int valueRandom = -1;
-    private int valueRandom2 = -1;
+    private int questionCategory = -1;
+    private int questionCategory2 = -1;
     public string urlBase = "https://quizserver.example:8000/";
     private string urlFacebookUser = "player/exists/";
     private string urlFriendCheck = "player/friends";
@@ -88,7 +88,7 @@ public class myRestManager : MonoBehaviour
         });
     }
 
-    public void getGames(int playerId, int option2)
+    public void getGames(int playerId, int caller)
     {
         if (checkGames)
         {
@@ -106,7 +106,7 @@ public class myRestManager : MonoBehaviour
             {
                 globals.juegos = new List<Game>();
                 globals.tieneJuego = true;
-                long nowMillis = System.DateTime.Now.Ticks / 10000L;
+                long nowMillis = System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond;
                 Debug.Log("la fecha de HOY es: " + System.DateTime.Now + " -con Ticks: " + nowMillis);
                 for (int i = 0; i < json["games"].Count; i++)
                 {
@@ -119,9 +119,9 @@ public class myRestManager : MonoBehaviour
 
                     Player player1 = new Player();
                     player1.setId(gameNode["player1"]["id"].AsInt);
-                    player1.setName((string)gameNode["player1"]["name"]);
-                    player1.setFaceId((string)gameNode["player1"]["facebook_id"]);
-                    player1.setOneSignalId((string)gameNode["player1"]["one_signal_id"]);
+                    player1.setName(gameNode["player1"]["name"]);
+                    player1.setFaceId(gameNode["player1"]["facebook_id"]);
+                    player1.setOneSignalId(gameNode["player1"]["one_signal_id"]);
                     game.setP1(player1);
 
                     Player player2 = null;
@@ -129,9 +129,9 @@ public class myRestManager : MonoBehaviour
                     {
                         player2 = new Player();
                         player2.setId(gameNode["player2"]["id"].AsInt);
-                        player2.setName((string)gameNode["player2"]["name"]);
-                        player2.setFaceId((string)gameNode["player2"]["facebook_id"]);
-                        player2.setOneSignalId((string)gameNode["player2"]["one_signal_id"]);
+                        player2.setName(gameNode["player2"]["name"]);
+                        player2.setFaceId(gameNode["player2"]["facebook_id"]);
+                        player2.setOneSignalId(gameNode["player2"]["one_signal_id"]);
                         game.setP2(player2);
                     }
 
@@ -192,9 +192,9 @@ public class myRestManager : MonoBehaviour
                         }
                     }
 
-                    string updatedAtText = (string)gameNode["updated_at"];
+                    string updatedAtText = gameNode["updated_at"];
                     System.DateTime updatedAt = System.DateTime.Parse(updatedAtText);
-                    long updatedMillis = updatedAt.Ticks / 10000L;
+                    long updatedMillis = updatedAt.Ticks / System.TimeSpan.TicksPerMillisecond;
                     game.setTimeSinceLastUpdate(nowMillis - updatedMillis);
                     globals.juegos.Add(game);
                     globals.juegoActual = i;
@@ -206,11 +206,11 @@ public class myRestManager : MonoBehaviour
             }
             globals.life = json["life"]["life"].AsInt;
             globals.myMoney = json["coins"]["coins"].AsInt;
-            if (option2 == 0)
+            if (caller == 0)
             {
                 Camera.main.GetComponent<Intro_lvl>().profileCheked = true;
             }
-            if (option2 == 1)
+            if (caller == 1)
             {
                 GameObject.Find("FadeMaster").GetComponent<ChangeScene>().goFuther("Principal");
             }
@@ -300,17 +300,17 @@ public class myRestManager : MonoBehaviour
 
             Player first = new Player();
             first.setId(json["game"]["player1"]["id"].AsInt);
-            first.setName((string)json["game"]["player1"]["name"]);
-            first.setFaceId((string)json["game"]["player1"]["facebook_id"]);
-            first.setOneSignalId((string)json["game"]["player1"]["one_signal_id"]);
+            first.setName(json["game"]["player1"]["name"]);
+            first.setFaceId(json["game"]["player1"]["facebook_id"]);
+            first.setOneSignalId(json["game"]["player1"]["one_signal_id"]);
             first.setAvatar(globals.FB_avatar);
             game.setP1(first);
 
             Player second = new Player();
             second.setId(json["game"]["player2"]["id"].AsInt);
-            second.setName((string)json["game"]["player2"]["name"]);
-            second.setFaceId((string)json["game"]["player2"]["facebook_id"]);
-            second.setOneSignalId((string)json["game"]["player2"]["one_signal_id"]);
+            second.setName(json["game"]["player2"]["name"]);
+            second.setFaceId(json["game"]["player2"]["facebook_id"]);
+            second.setOneSignalId(json["game"]["player2"]["one_signal_id"]);
             game.setP2(second);
 
             globals.juegoActual = globals.juegos.Count;
@@ -341,9 +341,9 @@ public class myRestManager : MonoBehaviour
 
             Player first = new Player();
             first.setId(json["game"]["player1"]["id"].AsInt);
-            first.setName((string)json["game"]["player1"]["name"]);
-            first.setFaceId((string)json["game"]["player1"]["facebook_id"]);
-            first.setOneSignalId((string)json["game"]["player1"]["one_signal_id"]);
+            first.setName(json["game"]["player1"]["name"]);
+            first.setFaceId(json["game"]["player1"]["facebook_id"]);
+            first.setOneSignalId(json["game"]["player1"]["one_signal_id"]);
             game.setP1(first);
 
             Player second = null;
@@ -352,9 +352,9 @@ public class myRestManager : MonoBehaviour
             {
                 second = new Player();
                 second.setId(json["game"]["player2"]["id"].AsInt);
-                second.setName((string)json["game"]["player2"]["name"]);
-                second.setFaceId((string)json["game"]["player2"]["facebook_id"]);
-                second.setOneSignalId((string)json["game"]["player2"]["one_signal_id"]);
+                second.setName(json["game"]["player2"]["name"]);
+                second.setFaceId(json["game"]["player2"]["facebook_id"]);
+                second.setOneSignalId(json["game"]["player2"]["one_signal_id"]);
                 game.setP2(second);
             }
 
@@ -492,7 +492,7 @@ public class myRestManager : MonoBehaviour
                 {
                     PlayerLeaderboard entry = new PlayerLeaderboard();
                     entry.setId(json["winners"][i]["id"].AsInt);
-                    entry.setName((string)json["winners"][i]["name"]);
+                    entry.setName(json["winners"][i]["name"]);
                     entry.setJG(json["winners"][i]["gameWins"].AsInt);
                     entry.setRank(i + 1);
                     winners.Add(entry);
@@ -503,11 +503,11 @@ public class myRestManager : MonoBehaviour
         });
     }
 
-    public void getQuestion(int value)
+    public void getQuestion(int category)
     {
-        valueRandom = value;
+        questionCategory = category;
         getQuestion();
-        valueRandom2 = value;
+        questionCategory2 = category;
         Invoke("getQuestion2", 0.2f);
     }
 
@@ -515,14 +515,14 @@ public class myRestManager : MonoBehaviour
     {
         GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida = null;
         string url = urlBase + urlQuestion;
-        if (valueRandom < 0)
+        if (questionCategory < 0)
         {
-            valueRandom = UnityEngine.Random.Range(1, 599);
-            valueRandom = valueRandom / 100 + 1;
+            questionCategory = UnityEngine.Random.Range(1, 599);
+            questionCategory = questionCategory / 100 + 1;
         }
-        url += valueRandom;
-        Debug.Log("valorRandom es: " + valueRandom);
-        valueRandom = -1;
+        url += questionCategory;
+        Debug.Log("valorRandom es: " + questionCategory);
+        questionCategory = -1;
         Request req = new Request("get", url);
         req.Send((Request request) =>
         {
@@ -530,15 +530,15 @@ public class myRestManager : MonoBehaviour
             JSONNode json = JSON.Parse(request.response.Text);
             Question question = new Question();
             question.setId(json["id"].AsInt);
-            question.setDescription((string)json["text"]);
-            question.setDescriptionEng((string)json["text_en"]);
+            question.setDescription(json["text"]);
+            question.setDescriptionEng(json["text_en"]);
             question.setCategory(json["category_id"].AsInt);
             List<Answer> answers = new List<Answer>();
             for (int i = 0; i < 4; i++)
             {
                 Answer answer = new Answer();
                 answer.setId(json["answers"][i]["id"].AsInt);
-                answer.setDescription((string)json["answers"][i]["text"]);
+                answer.setDescription(json["answers"][i]["text"]);
                 answer.setIsCorrect(json["answers"][i]["is_correct"].AsBool);
                 answers.Add(answer);
             }
@@ -550,9 +550,9 @@ public class myRestManager : MonoBehaviour
         });
     }
 
-    public void getQuestion2(int value)
+    public void getQuestion2(int category)
     {
-        valueRandom2 = value;
+        questionCategory2 = category;
         getQuestion2();
     }
 
@@ -560,14 +560,14 @@ public class myRestManager : MonoBehaviour
     {
         GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida2 = null;
         string url = urlBase + urlQuestion;
-        if (valueRandom2 < 0)
+        if (questionCategory2 < 0)
         {
-            valueRandom2 = UnityEngine.Random.Range(1, 599);
-            valueRandom2 = valueRandom2 / 100 + 1;
+            questionCategory2 = UnityEngine.Random.Range(1, 599);
+            questionCategory2 = questionCategory2 / 100 + 1;
         }
-        url += valueRandom2;
-        Debug.Log("valorRandom es: " + valueRandom2);
-        valueRandom2 = -1;
+        url += questionCategory2;
+        Debug.Log("valorRandom es: " + questionCategory2);
+        questionCategory2 = -1;
         Request req = new Request("get", url);
         req.Send((Request request) =>
         {
@@ -575,14 +575,14 @@ public class myRestManager : MonoBehaviour
             JSONNode json = JSON.Parse(request.response.Text);
             Question question = new Question();
             question.setId(json["id"].AsInt);
-            question.setDescription((string)json["text"]);
+            question.setDescription(json["text"]);
             question.setCategory(json["category_id"].AsInt);
             List<Answer> answers = new List<Answer>();
             for (int i = 0; i < 4; i++)
             {
                 Answer answer = new Answer();
                 answer.setId(json["answers"][i]["id"].AsInt);
-                answer.setDescription((string)json["answers"][i]["text"]);
+                answer.setDescription(json["answers"][i]["text"]);
                 answer.setIsCorrect(json["answers"][i]["is_correct"].AsBool);
                 answers.Add(answer);
             }
