@@ -22,7 +22,7 @@ public class demo_game02 : MonoBehaviour {
 	public GameObject answerCosa;
 	private GameObject optionContinue;
 	private bool alreadyChose;
-	private bool fue;
+	private bool wasCorrect;
 	private bool chooseItem;
 	public AudioClip gol;
 	public AudioClip gol2;
@@ -76,13 +76,13 @@ public class demo_game02 : MonoBehaviour {
 	private void definedQuestion()
 	{
 		// Assumes exactly four answers, one per button.
-		Question cosa = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
+		Question pregunta = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
 	
-		question.GetComponent<Text>().text = cosa.getDescription();
-		option1.transform.FindChild("Text").GetComponent<Text>().text = "1- "	+	cosa.getAnswers()[0].getDescription();
-		option2.transform.FindChild("Text").GetComponent<Text>().text = "2- "	+	cosa.getAnswers()[1].getDescription();
-		option3.transform.FindChild("Text").GetComponent<Text>().text = "3- "	+	cosa.getAnswers()[2].getDescription();
-		option4.transform.FindChild("Text").GetComponent<Text>().text = "4- "	+	cosa.getAnswers()[3].getDescription();
+		question.GetComponent<Text>().text = pregunta.getDescription();
+		option1.transform.FindChild("Text").GetComponent<Text>().text = "1- "	+	pregunta.getAnswers()[0].getDescription();
+		option2.transform.FindChild("Text").GetComponent<Text>().text = "2- "	+	pregunta.getAnswers()[1].getDescription();
+		option3.transform.FindChild("Text").GetComponent<Text>().text = "3- "	+	pregunta.getAnswers()[2].getDescription();
+		option4.transform.FindChild("Text").GetComponent<Text>().text = "4- "	+	pregunta.getAnswers()[3].getDescription();
 		// Categories are 1-based in the question, so category 1 reads categorias[0].
 		GameObject.Find("Lbl_Title").GetComponent<Text>().text =  ""	+GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().categorias[ GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida.getCategory() - 1];
 		playSound ();
@@ -103,7 +103,7 @@ public class demo_game02 : MonoBehaviour {
 		// Position -1 means the timer ran out. After a choice, further taps are ignored unless
 		// second chance is active. In that case a wrong tap only plays Bad on that button, and the
 		// next tap is final, right or wrong.
-		bool correos = false;
+		bool timedOut = false;
 		if(alreadyChose && !secondChance)
 		{
 			return;	
@@ -113,44 +113,44 @@ public class demo_game02 : MonoBehaviour {
 			secondChance = false;
 		}
 		alreadyChose = true;
-		fue = true;
-		Question cosaTemp = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
+		wasCorrect = true;
+		Question pregunta = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
 		if(position == -1)
 		{
-			fue = false;
-			correos = true;
+			wasCorrect = false;
+			timedOut = true;
 		}
-		// fue stays true only when the tapped index is a correct answer.
+		// wasCorrect stays true only when the tapped index is a correct answer.
 		for(int i= 0; i < 4; i++)
 		{
-			if(!cosaTemp.getAnswers()[i].getIsCorrect())
+			if(!pregunta.getAnswers()[i].getIsCorrect())
 			{
 				if(position == i && position > -1)
 				{
-					fue = false;
+					wasCorrect = false;
 				}
 			}
 		}
 		// A timeout is always final, even with second chance pending.
-		if(!fue && secondChance && !correos)
+		if(!wasCorrect && secondChance && !timedOut)
 		{
 			options[position].GetComponent<Animator> ().SetTrigger("Bad");
 			return;
 		}
 		else
 		{
-			pintarRespuesta(cosaTemp, position, fue);
-			setValues(fue);
+			pintarRespuesta(pregunta, position, wasCorrect);
+			setValues(wasCorrect);
 		}
 	}
 
 
-	private void pintarRespuesta(Question cosaTemp, int position, bool fue)
+	private void pintarRespuesta(Question pregunta, int position, bool wasCorrect)
 	{
 		// The correct answer is always revealed. The tapped one is marked only if wrong.
 		for(int i = 0; i < 4; i++)
 		{
-			if(cosaTemp.getAnswers()[i].getIsCorrect())
+			if(pregunta.getAnswers()[i].getIsCorrect())
 			{
 				options[i].GetComponent<Animator> ().SetTrigger("Good");
 			}
@@ -163,66 +163,66 @@ public class demo_game02 : MonoBehaviour {
 			}
 		}
 
-		GameObject cosa = (GameObject)Instantiate(answerCosa,new Vector3 (0,2.65f,0), default(Quaternion));
-		if(fue)
+		GameObject answerMark = (GameObject)Instantiate(answerCosa,new Vector3 (0,2.65f,0), default(Quaternion));
+		if(wasCorrect)
 		{
-			cosa.transform.GetComponent<SpriteRenderer>().sprite = correct;
+			answerMark.transform.GetComponent<SpriteRenderer>().sprite = correct;
 		}
 		else
 		{
-			cosa.transform.GetComponent<SpriteRenderer>().sprite = incorrect;
+			answerMark.transform.GetComponent<SpriteRenderer>().sprite = incorrect;
 		}
 
 	}
 
-	private void setValues(bool fue)
+	private void setValues(bool wasCorrect)
 	{
 		// Stops the timer so countdown can no longer call validateOption(-1) after an answer.
 		ableToCountdown = false;
-		int juegoActualO = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegoActual;
+		int juegoActual = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegoActual;
 
 		GameObject.Find("Lbl_Time").GetComponent<Text>().text = "";
 
-		int quesitoID = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida.getId();
-		int gameID = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActualO].getId();
+		int questionID = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida.getId();
+		int gameID = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActual].getId();
 		int estatus = 0; 
-		if(fue)
+		if(wasCorrect)
 		{
 			estatus = 1;
 		}
 		int playerID = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().playerID;
-		int round = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActualO].getRound();
+		int round = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActual].getRound();
 
 		// The buttons start leaving 1.6 seconds later, which leaves time to see the result.
 		Invoke ("moveAnswers", 1.6f);
 
 		// aqui se define la parte de guardar la session
-		if(fue)
+		if(wasCorrect)
 		{
 			// Goals are capped at 4.
-			if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActualO].getGoles() != 4)
+			if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActual].getGoles() != 4)
 			{
-				GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActualO].addGoles(1);
+				GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActual].addGoles(1);
 			}
 		}
 		else
 		{
 			// A miss resets the goals to 0.
-			GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActualO].setGoles(0);
-			Game serGame = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos [juegoActualO];
+			GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[juegoActual].setGoles(0);
+			Game game = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos [juegoActual];
 		
 
 			if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().conFacebook) {
 				// With Facebook, the turn passes. The round advances only when the second player's
 				// turn ends.
-				if (serGame.getFirstPlayerTurn ()) {
-					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].setFirstPlayerTurn (false);
+				if (game.getFirstPlayerTurn ()) {
+					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].setFirstPlayerTurn (false);
 				} else {
-					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].setFirstPlayerTurn (true);
-					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].addRound (1);
+					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].setFirstPlayerTurn (true);
+					GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].addRound (1);
 				}
 			} else {
-				GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].addRound (1);
+				GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].addRound (1);
 				// Offline, the rival gains 0 to 3 random trophies numbered 1 to 6, never the same
 				// one twice.
 				int maxInsert = randomEnemyRounds ();
@@ -232,19 +232,19 @@ public class demo_game02 : MonoBehaviour {
 					while (contador < maxInsert) {
 						int randomInt = getRandomNumber(6) + 1;
 						Debug.Log ("random a insertar: " + randomInt);
-						if (!GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].getTrophiesP2 ().Contains (randomInt)) {
-							GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].getTrophiesP2 ().Add (randomInt);
+						if (!GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].getTrophiesP2 ().Contains (randomInt)) {
+							GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].getTrophiesP2 ().Add (randomInt);
 							contador++;
 							Debug.Log ("se insertato el : " + randomInt);
 						}
 						//verificacion para la derrota. 
-						if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].getTrophiesP2 ().Count >= 6) {
+						if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].getTrophiesP2 ().Count >= 6) {
 							// Six distinct trophies mean the rival holds them all and the game is
 							// lost. Setting contador to 6 ends the loop, which also stops it once
 							// no new number could be added.
 							contador = 6;
 							loseGame = true;
-							GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActualO].setIsOver (true);
+							GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos [juegoActual].setIsOver (true);
 						}
 					}
 				}
@@ -258,7 +258,7 @@ public class demo_game02 : MonoBehaviour {
 
 		if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().conFacebook)
 		{
-			GameObject.Find ("RestManager").GetComponent<myRestManager> ().createGameAnswer (quesitoID, gameID, estatus, playerID, round,loseGame); 
+			GameObject.Find ("RestManager").GetComponent<myRestManager> ().createGameAnswer (questionID, gameID, estatus, playerID, round,loseGame); 
 		}
 
 
@@ -271,15 +271,15 @@ public class demo_game02 : MonoBehaviour {
 		options.Add (option2);
 		options.Add (option3);
 		options.Add (option4);
-		GameObject btn_item2 = GameObject.Find ("btn_item1");
-		GameObject btn_item3 = GameObject.Find ("btn_item2");
-		GameObject btn_item4 = GameObject.Find ("btn_item3");
-		GameObject btn_item5 = GameObject.Find ("btn_item4");
+		GameObject btn_item1 = GameObject.Find ("btn_item1");
+		GameObject btn_item2 = GameObject.Find ("btn_item2");
+		GameObject btn_item3 = GameObject.Find ("btn_item3");
+		GameObject btn_item4 = GameObject.Find ("btn_item4");
 		items = new List<GameObject> ();
+		items.Add (btn_item1);
 		items.Add (btn_item2);
 		items.Add (btn_item3);
 		items.Add (btn_item4);
-		items.Add (btn_item5);
 	}
 
 
@@ -294,7 +294,7 @@ public class demo_game02 : MonoBehaviour {
 		// Offline, it moves on at once. With Facebook, it retries every 0.2 seconds until
 		// activateGO sets canGO.
 		if(canGO || !GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().conFacebook){
-			if (fue) {
+			if (wasCorrect) {
 				GameObject.Find ("FadeMaster").GetComponent<ChangeScene> ().goFuther ();
 			} else {
 				if (loseGame) {
@@ -376,16 +376,16 @@ public class demo_game02 : MonoBehaviour {
 
 	public void changeLenguage(int option)
 	{
-		Question cosa = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().laQuestionChida;
+		Question pregunta = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().laQuestionChida;
 
 		// Only the question text switches; the answers keep their language. Option 2 does nothing.
 		switch (option) {
 		case 0: 
-			question.GetComponent<Text> ().text = cosa.getDescription ();
+			question.GetComponent<Text> ().text = pregunta.getDescription ();
 			GameObject.Find("Img_Cuadro2").GetComponent<Image>().sprite = lbl_Esp;
 			break;
 		case 1:
-			question.GetComponent<Text> ().text = cosa.getDescriptionEng ();
+			question.GetComponent<Text> ().text = pregunta.getDescriptionEng ();
 			GameObject.Find("Img_Cuadro2").GetComponent<Image>().sprite = lbl_Eng;
 			break;
 		case 2:
@@ -462,27 +462,27 @@ public class demo_game02 : MonoBehaviour {
 	// Regresa el precio que se va a cobrar
 	public int getPrice(int position)
 	{
-		int qmaple = 0;
+		int price = 0;
 		// The price tier follows the goals of the current game at the moment of purchase.
 		if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos[GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegoActual].getGoles() < 3)
 		{
-			qmaple = price1[position]; 
+			price = price1[position]; 
 		}
 		else
 		{
-			qmaple = price2[position]; 
+			price = price2[position]; 
 		}
-		return qmaple;
+		return price;
 	}
 
 	public void explodeQuestion()
 	{
-		Question cosaTemp = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
+		Question pregunta = GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().laQuestionChida;
 		// Only the last correct index is kept, so this assumes one correct answer.
 		int correcta = 0;
 		for(int i= 0; i < 4; i++)
 		{
-			if(cosaTemp.getAnswers()[i].getIsCorrect())
+			if(pregunta.getAnswers()[i].getIsCorrect())
 			{
 				correcta = i;
 			}
@@ -495,23 +495,22 @@ public class demo_game02 : MonoBehaviour {
 		// finishes.
 		while(contador < 2)
 		{
-			int randomo = getRandomNumber(4) + 1;
-			randomo = randomo - 1;
-			Debug.Log("Random Salio: " +  randomo);
-			if(correcta != randomo)
+			int index = getRandomNumber(4);
+			Debug.Log("Random Salio: " +  index);
+			if(correcta != index)
 			{
 				if(saved >= 0)
 				{
-					if(saved != randomo)
+					if(saved != index)
 					{
-						options[randomo].GetComponent<Animator>().SetTrigger("Bad");
+						options[index].GetComponent<Animator>().SetTrigger("Bad");
 						contador++;
 					}
 				}
 				else
 				{
-					saved = randomo;
-					options[randomo].GetComponent<Animator>().SetTrigger("Bad");
+					saved = index;
+					options[index].GetComponent<Animator>().SetTrigger("Bad");
 					contador++;
 				}
 			}
@@ -549,8 +548,8 @@ public class demo_game02 : MonoBehaviour {
 	public void playSound()
 	{
 		// Plays one of the three goal clips at random, at volume 0.8.
-		int randomMal = getRandomNumber(3);
-		switch (randomMal) {
+		int clip = getRandomNumber(3);
+		switch (clip) {
 		case 0: 
 			AudioSource.PlayClipAtPoint(gol, Camera.main.transform.position,0.8f);
 			break;
