@@ -71,9 +71,9 @@ public class ScenePrincipal : MonoBehaviour {
 		if (GameObject.Find ("GlobalManager") != null && GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().tieneJuego) {//si tiene juego, para crearlos
 			int myID = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().playerID;
 
-			GameObject go1 = (GameObject)Instantiate (lbl_TT, new Vector3 (0, 0, 0), Quaternion.identity);
-			go1.transform.SetParent (GO.transform, false);
-			go1.gameObject.transform.FindChild("Btn_Refresh").GetComponent<Button>().onClick.AddListener(() => refresh());
+			GameObject myTurnHeader = (GameObject)Instantiate (lbl_TT, new Vector3 (0, 0, 0), Quaternion.identity);
+			myTurnHeader.transform.SetParent (GO.transform, false);
+			myTurnHeader.gameObject.transform.FindChild("Btn_Refresh").GetComponent<Button>().onClick.AddListener(() => refresh());
 
 			List<Game> juegos = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().juegos;
 
@@ -117,8 +117,8 @@ public class ScenePrincipal : MonoBehaviour {
 					}
 				}
 			}
-			GameObject go2 = (GameObject)Instantiate (lbl_ST, new Vector3 (0, 0, 0), Quaternion.identity);
-			go2.transform.SetParent (GO.transform, false);
+			GameObject otherTurnHeader = (GameObject)Instantiate (lbl_ST, new Vector3 (0, 0, 0), Quaternion.identity);
+			otherTurnHeader.transform.SetParent (GO.transform, false);
 
 			if(otherGame.Count>0){
 				for(int i=0;i<otherGame.Count;i++){
@@ -141,8 +141,8 @@ public class ScenePrincipal : MonoBehaviour {
 				}
 			}
 
-			GameObject go3 = (GameObject)Instantiate (lbl_PT, new Vector3 (0, 0, 0), Quaternion.identity);
-			go3.transform.SetParent (GO.transform, false);
+			GameObject overHeader = (GameObject)Instantiate (lbl_PT, new Vector3 (0, 0, 0), Quaternion.identity);
+			overHeader.transform.SetParent (GO.transform, false);
 
 			if(overGame.Count>0){
 				for(int i=0;i<overGame.Count;i++){
@@ -193,17 +193,17 @@ public class ScenePrincipal : MonoBehaviour {
 	}
 
 	void checkLastLife(){
-		string microSeg = PlayerPrefs.GetString ("lastDate");
-		long microSecondLastLife = 0;
+		string lastDate = PlayerPrefs.GetString ("lastDate");
+		long lastLifeMillis = 0;
 		long ahora = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
-		if (microSeg == null || microSeg == string.Empty) {
+		if (lastDate == null || lastDate == string.Empty) {
 			PlayerPrefs.SetString ("lastDate", "" + ahora);
 			return;
 		} else {
-			microSecondLastLife = long.Parse (microSeg);
-			Debug.Log ("ha pasado un total de milisegundos: " + (ahora - microSecondLastLife));
-			if (ahora - microSecondLastLife >= 1000 * 60 * 60) { //si han pasado mas de una hora
+			lastLifeMillis = long.Parse (lastDate);
+			Debug.Log ("ha pasado un total de milisegundos: " + (ahora - lastLifeMillis));
+			if (ahora - lastLifeMillis >= 1000 * 60 * 60) { //si han pasado mas de una hora
 				Debug.Log ("ha pasado mas de 1 hora.");
 				if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().life < 5) {
                     canAddLife = true;
@@ -346,15 +346,15 @@ public class ScenePrincipal : MonoBehaviour {
 		if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().conFacebook) {
 			GameObject.Find ("RestManager").GetComponent<myRestManager> ().createGame ();
 		} else {
-			Game juev = new Game();
+			Game juego = new Game();
 			int index = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables>().juegos.Count;
-			juev.setId(index);
-			Player jugadorn = new Player();
-			jugadorn.setId(0);
-			jugadorn.setName("ANONIMO");
-			juev.setP1(jugadorn);
-			juev.setTimeSinceLastUpdate(1000);
-			GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos.Add(juev);
+			juego.setId(index);
+			Player jugador = new Player();
+			jugador.setId(0);
+			jugador.setName("ANONIMO");
+			juego.setP1(jugador);
+			juego.setTimeSinceLastUpdate(1000);
+			GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegos.Add(juego);
 			GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().juegoActual = index;
 			GameObject.Find ("FadeMaster").GetComponent<ChangeScene> ().goFuther ();
 		}
@@ -372,33 +372,33 @@ public class ScenePrincipal : MonoBehaviour {
 	public void testInvite(){
 		if (!GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().conFacebook)
 			return;
-		FacebookDelegate<IAppRequestResult> callback = delegate (IAppRequestResult LogCallback) {
-			if (LogCallback.Error != null) {
-				Debug.Log ("ScenePrincipal - testInvite :ERROR: " + LogCallback.Error);
+		FacebookDelegate<IAppRequestResult> callback = delegate (IAppRequestResult result) {
+			if (result.Error != null) {
+				Debug.Log ("ScenePrincipal - testInvite :ERROR: " + result.Error);
 				return;
 			}
 			if(!canInvite()){
 				Debug.Log ("ScenePrincipal - testInvite : ya invito a gente.");
 				return;
 			}
-			Debug.Log ("ScenePrincipal - testInvite : " + LogCallback.RawResult);
-			var dict = JSON.Parse (LogCallback.RawResult);
+			Debug.Log ("ScenePrincipal - testInvite : " + result.RawResult);
+			var dict = JSON.Parse (result.RawResult);
 			string lista = dict["to"];
-			string[] sizeList = string.IsNullOrEmpty(lista) ? new string[0] : lista.Split(Convert.ToChar(","));
+			string[] recipients = string.IsNullOrEmpty(lista) ? new string[0] : lista.Split(',');
 			int myID = GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().playerID;
-			if(sizeList.Length>0){
-				Debug.Log ("ScenePrincipal - testInvite : " + sizeList.Length);
+			if(recipients.Length>0){
+				Debug.Log ("ScenePrincipal - testInvite : " + recipients.Length);
 				int coinsToEarn = 0;
-				if(sizeList.Length>=10){
+				if(recipients.Length>=10){
 					coinsToEarn = 10;
 				}else{
-					coinsToEarn = sizeList.Length;
+					coinsToEarn = recipients.Length;
 				}
 				GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().myMoney += coinsToEarn;
 				GameObject.Find ("RestManager").GetComponent<myRestManager> ().addCoins (myID, coinsToEarn);
 				GameObject.Find ("Lbl_Coins").GetComponent<Text> ().text = "X  " + GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().myMoney;
-				long micro = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-				PlayerPrefs.SetString("lastInvite",""+micro);
+				long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+				PlayerPrefs.SetString("lastInvite",""+now);
 			}else{
 				Debug.Log ("ScenePrincipal - testInvite : Vacio");
 			}
@@ -407,15 +407,15 @@ public class ScenePrincipal : MonoBehaviour {
 	}
 
 	bool canInvite(){
-		string microSeg = PlayerPrefs.GetString ("lastInvite");
-		long micro = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-		long microOld = 0;
-		if(microSeg.Length>0){
-			microOld = long.Parse (microSeg);
+		string lastInvite = PlayerPrefs.GetString ("lastInvite");
+		long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+		long lastInviteMillis = 0;
+		if(lastInvite.Length>0){
+			lastInviteMillis = long.Parse (lastInvite);
 		}else{
 			return true;
 		}
-		long res = micro - microOld;
+		long res = now - lastInviteMillis;
 		if (res > 86400000) { //24horas
 			return true;
 		}
@@ -444,8 +444,8 @@ public class ScenePrincipal : MonoBehaviour {
 			GameObject.Find ("Btn_Life").transform.FindChild ("Text").GetComponent<Text> ().text = "X " + GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().life;
             
             GameObject.Find("Btn_Life").transform.FindChild ("Img_AddLife").GetComponent<Animator>().SetTrigger("PopDown");
-			long micro = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-			PlayerPrefs.SetString ("lastDate", "" + micro);
+			long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+			PlayerPrefs.SetString ("lastDate", "" + now);
 		} else if (GameObject.Find ("GlobalManager").GetComponent<GlobalVariables> ().life < 5) {
             showWaitTime();
 		}
