@@ -89,12 +89,12 @@ using UnityEngine.UI;
 		{
 			// Only 100, 500 and 1000 are handled, and each needs a Facebook login. Otherwise popup
 			// 2 shows the login message.
-			GameObject cosa = GameObject.Find ("SoomlaCosa");
+			GameObject soomla = GameObject.Find ("SoomlaCosa");
 			if(coins == 100)
 			{
 				if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().conFacebook)
 				{
-					cosa.GetComponent<SoomlaManager> ().coin100();
+					soomla.GetComponent<SoomlaManager> ().coin100();
 				}
 				else
 				{
@@ -106,7 +106,7 @@ using UnityEngine.UI;
 			{
 				if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().conFacebook)
 				{
-					cosa.GetComponent<SoomlaManager> ().coin500();
+					soomla.GetComponent<SoomlaManager> ().coin500();
 				}
 				else
 				{
@@ -118,7 +118,7 @@ using UnityEngine.UI;
 			{
 				if(GameObject.Find("GlobalManager").GetComponent<GlobalVariables>().conFacebook)
 				{
-					cosa.GetComponent<SoomlaManager> ().coin1000();
+					soomla.GetComponent<SoomlaManager> ().coin1000();
 				}
 				else
 				{

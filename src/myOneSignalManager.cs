@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class myOneSignalManager : MonoBehaviour {
 
 
-	string OneSignalId = "YOUR_ONESIGNAL_APP_ID";
+	string OneSignalAppId = "YOUR_ONESIGNAL_APP_ID";
 
 	string GoogleProjectNumber = "YOUR_GOOGLE_PROJECT_NUMBER";
 
@@ -13,7 +13,7 @@ public class myOneSignalManager : MonoBehaviour {
 		if (isOSInitialized) {
 			return;
 		}
-        OneSignal.Init (OneSignalId, GoogleProjectNumber, HandleNotification);
+        OneSignal.Init (OneSignalAppId, GoogleProjectNumber, HandleNotification);
 		OneSignal.GetIdsAvailable (IdsAvailable);
 	}
 	

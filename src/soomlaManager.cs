@@ -12,7 +12,7 @@ public class SoomlaManager : MonoBehaviour {
     public GameObject cosa;
     GameObject Boton;
 
-    private string Completed = "0";
+    private string itemsText = "0";
     private bool GH_check;
     private bool GM_check;
     private bool GS_check;
@@ -25,14 +25,14 @@ public class SoomlaManager : MonoBehaviour {
 		Debug.Log ("SoomlaManager - start");
         if (initSoomla) {
             SoomlaStore.RefreshInventory();
-            Completed = "" + StoreInfo.Goods.Count;
-            showCosa();
+            itemsText = "" + StoreInfo.Goods.Count;
+            showItems();
         } else {
-            StoreEvents.OnGoodBalanceChanged += new Action<VirtualGood, int, int>(onGoodBalanceChanged);
-            StoreEvents.OnSoomlaStoreInitialized += new StoreEvents.Action(onSoomlaStoreInitialized);
-            StoreEvents.OnUnexpectedStoreError += new Action<int>(onUnexpectedStoreError);
-            StoreEvents.OnMarketPurchaseStarted += new Action<PurchasableVirtualItem>(onMarketPurchaseStarted);
-            StoreEvents.OnMarketPurchase += new Action<PurchasableVirtualItem, string, Dictionary<string, string>>(onMarketPurchase);
+            StoreEvents.OnGoodBalanceChanged += onGoodBalanceChanged;
+            StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreInitialized;
+            StoreEvents.OnUnexpectedStoreError += onUnexpectedStoreError;
+            StoreEvents.OnMarketPurchaseStarted += onMarketPurchaseStarted;
+            StoreEvents.OnMarketPurchase += onMarketPurchase;
             SoomlaStore.Initialize(new ExampleAssets());
         }
 	}
@@ -45,16 +45,16 @@ public class SoomlaManager : MonoBehaviour {
 	public void onSoomlaStoreInitialized() {
 	
         initSoomla = true;
-        Completed = "" + StoreInfo.Goods.Count;
-        showCosa();
+        itemsText = "" + StoreInfo.Goods.Count;
+        showItems();
 		
 	}
 	
 	public void onUnexpectedStoreError(int errorCode) {
 	
         SoomlaUtils.LogError("ExampleEventHandler", "error with code: " + errorCode);
-        Completed = "Error: " + errorCode;
-        showCosa();
+        itemsText = "Error: " + errorCode;
+        showItems();
 		
 	}
 	
@@ -62,7 +62,7 @@ public class SoomlaManager : MonoBehaviour {
 	public void onGoodBalanceChanged(VirtualGood good, int balance, int amountAdded) {
         // update your UI to show the updated balance of a virtual good!
         SoomlaUtils.LogDebug("TAG", good.ID + " now has a balance of " + balance);
-        showCosa();
+        showItems();
     }
 	
 	public void onMarketPurchaseStarted(PurchasableVirtualItem pvi) {
@@ -90,8 +90,8 @@ public class SoomlaManager : MonoBehaviour {
         optionSelected = 0;
     }
 
-	private void showCosa(){
-		GameObject.Find ("Lbl_Items").GetComponent<Text> ().text = Completed;
+	private void showItems(){
+		GameObject.Find ("Lbl_Items").GetComponent<Text> ().text = itemsText;
 
 	}
 
